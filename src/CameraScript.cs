@@ -44,6 +44,13 @@ public class CameraScript : MonoBehaviour
         }
     }
 
+    // Drives the camera body, as the player's body is driven, in the physics step.
+    void FixedUpdate()
+    {
+        CameraMoveX();
+        CameraMoveY();
+    }
+
     /// <summary>
     /// Drives the camera body along x. While Fire2 is held it follows the mouse, otherwise it
     /// follows the transform, and it only moves once the gap passes distX.

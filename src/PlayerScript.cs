@@ -87,9 +87,6 @@ public class PlayerScript : MonoBehaviour
         PlayerWalkKeyboard();
         CheckPlayerShot();
         CheckPower();
-        // Also runs in Update. GetKeyDown holds for the whole frame, so a step of FixedUpdate in
-        // the same frame can apply the change twice.
-        ChangeFreqAmp();
         UpdateFreqAmp();
     }
     void CheckAlive()

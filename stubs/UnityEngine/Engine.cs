@@ -99,6 +99,7 @@ namespace UnityEngine
             Physics2D.Clear();
             Input.SetHeld(new string[0]);
             Input.SetHeld(new string[0]);
+            Input.mousePosition = new Vector3();
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
