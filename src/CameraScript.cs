@@ -28,9 +28,9 @@ public class CameraScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Offset from the followed transform to the camera. The camera only moves once this is at
-        // least 5 units.
-        Vector3 trans = new Vector3(myTrans.position.x - transform.position.x, myTrans.position.y - transform.position.y, myTrans.position.z - transform.position.z);
+        // Offset in x and y from the followed transform to the camera. The camera only moves once
+        // this is at least 5 units.
+        Vector3 trans = new Vector3(myTrans.position.x - transform.position.x, myTrans.position.y - transform.position.y, 0);
         if(trans.magnitude >= 5)
         {
             Vector3 myPoint = Camera.main.WorldToViewportPoint(myTrans.position);

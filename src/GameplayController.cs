@@ -37,7 +37,7 @@ public class GameplayController : MonoBehaviour
 
     void Update ()
     {
-        // Escape is ignored after death, so the game-over screen cannot be unpaused.
+        // Escape is ignored after death or victory, so neither end screen can be unpaused.
         if(!isDead && Input.GetKeyDown(KeyCode.Escape))
         {
             if(!isPaused)
@@ -148,6 +148,7 @@ public class GameplayController : MonoBehaviour
 
     public void Victory()
     {
+        isDead = true;
         Time.timeScale = 0;
         victoryPanel.SetActive(true);
         int seconds = timeSpent % 60;

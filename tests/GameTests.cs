@@ -158,6 +158,7 @@ public class GameTests
         string shown = Play(Press("E", 100).Concat(new[] { AimLeft, "x300", "Fire1", "x30" }).ToArray());
         Assert.Contains("2/2", shown);
         Assert.Matches(@"\| Time: 0:\d+ / Power Used: 100 \|", shown); // the victory panel
+        Assert.DoesNotContain("Paused", Play("Escape", "", "Escape", "", "Escape"));
         Assert.Equal(0f, Time.timeScale);
     }
 
@@ -208,11 +209,10 @@ public class GameTests
     [Fact]
     public void CameraFollowsThePlayerAndFire2DrivesItTowardTheMouse()
     {
-        Play("click Start", "D x20", "x20");
-        float camera = Camera.main.transform.position.x, player = Player.transform.position.x;
-        Assert.InRange(camera, 0.5f, player - 0.01f);
-        Play("Fire2 mouse 0 300 x10");
+        Play("click Start", "Fire2 mouse 0 300 x10");
         Assert.True(Body("MainCamera").velocity.x < -0.5f);
+        Play("Fire2 x140");
+        Assert.InRange(Camera.main.transform.position.x, -5.5f, -4f); // Update pulls it back once 5 away
     }
 
     [Fact]
