@@ -70,7 +70,7 @@ public class GameplayController : MonoBehaviour
     {
         // Adds to the running total rather than setting it. Passing 0 only refreshes the label.
         powerUsed = powerUsed + Mathf.RoundToInt(power);
-        powerUsedText.text = "Power Used: " + (Mathf.RoundToInt(powerUsed));
+        powerUsedText.text = "Power Used: " + powerUsed;
     }
 
     public void SetTimeSpent(int timeSpent)
@@ -83,8 +83,7 @@ public class GameplayController : MonoBehaviour
 
     public int GetTargetCount()
     {
-        int targetCount = GameObject.FindGameObjectsWithTag("Target").Length;
-        return targetCount;
+        return GameObject.FindGameObjectsWithTag("Target").Length;
     }
 
     public void SetTargetCount(int targetCount, int targetTotal)

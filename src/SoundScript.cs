@@ -38,8 +38,7 @@ public class SoundScript : MonoBehaviour
     {
         // Starting scale goes from 2 to 5 with amp. Shrinking by disrate each physics step
         // destroys the wave below 1.
-        Vector2 scale = new Vector2(1f, 1f)*Mathf.Lerp(2f, 5f, amp / ampMax);
-        transform.localScale = scale;
+        transform.localScale = new Vector2(1f, 1f)*Mathf.Lerp(2f, 5f, amp / ampMax);
 
         float direct = myTransPlayer.localScale.x;
         if(direct > 0)
