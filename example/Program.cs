@@ -1,4 +1,4 @@
-// The start: loads MainMenu, then plays one input line at a time and prints what the screen shows,
+// The runner: loads MainMenu, then plays one input line at a time and prints what the screen shows,
 // until the input ends or the game quits.
 using System;
 using UnityEngine;

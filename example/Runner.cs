@@ -1,4 +1,4 @@
-// The start's part of Unity: builds the scenes MainMenu and Level_1 with the scripts of src/ wired
+// The runner's part of Unity: builds the scenes MainMenu and Level_1 with the scripts of src/ wired
 // as the editor would, plays input lines as frames and tells what the screen shows.
 using System;
 using System.Collections.Generic;

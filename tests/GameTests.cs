@@ -1,4 +1,4 @@
-// Plays the game as the start does, through its scenes, and checks what each job shows.
+// Plays the game as the runner does, through its scenes, and checks what each feature shows.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
