@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the frame, scenes, coroutines, time, input and application calls.
-// Engine holds the few calls the start (example/) needs to drive it.
+// Engine holds the few calls the runner (example/) needs to drive it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Start, the fixed steps due, Update, coroutines, then pending Destroys and a
-        /// pending load. The start sets the input before it.
+        /// pending load. The runner sets the input before it.
         /// </summary>
         public static void Frame()
         {
@@ -97,6 +97,7 @@ namespace UnityEngine
             real = scaled = levelStart = fixedClock = 0;
             Time.timeScale = 1f;
             Physics2D.Clear();
+            // Twice, so no key is held now or the frame before.
             Input.SetHeld(new string[0]);
             Input.SetHeld(new string[0]);
             Input.mousePosition = new Vector3();

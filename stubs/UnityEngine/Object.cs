@@ -123,7 +123,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A child follows its parent's position, rotation and scale; only z turns. Positions are set
-    /// on roots only (the start places children by localPosition).
+    /// on roots only (the runner places children by localPosition).
     /// </summary>
     public class Transform : Component
     {
