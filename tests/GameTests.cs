@@ -213,6 +213,8 @@ public class GameTests
         Assert.True(Body("MainCamera").velocity.x < -0.5f);
         Play("Fire2 x140");
         Assert.InRange(Camera.main.transform.position.x, -5.5f, -4f); // Update pulls it back once 5 away
+        Play("x250");
+        Assert.InRange(Camera.main.transform.position.x, -2f, -1.5f); // let go, the body follows the player back to distX
     }
 
     [Fact]
